@@ -69,7 +69,7 @@ public class ReportMarkers : MonoBehaviour
         return goSprite;
     }
 
-    public static GameObject CreateSprite(string name, byte[] image, Vector3 position, Vector3 scale, bool fCollider)
+    public static GameObject CreateSprite(string name, byte[] image, Vector3 position, Vector3 scale, bool fCollider = false)
     {
         GameObject goSprite = new GameObject(name);
         goSprite.transform.position = position;
