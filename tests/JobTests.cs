@@ -86,9 +86,9 @@ public class JobTests
     }
 
     [Theory]
-    [InlineData("Backspace", -2, Portal)]
-    [InlineData("Question", -0.5, About)]
-    public void KeyAndButtonOpenTheirPage(string key, double x, string page)
+    [InlineData("Backspace", "-2", Portal)]
+    [InlineData("Question", "-0.5", About)]
+    public void KeyAndButtonOpenTheirPage(string key, string x, string page)
     {
         Assert.Equal(new[] { page, page }, Game.Run($"key {key}\nframes 1\nclick {x} 4.65\nframes 2\n"));
     }
