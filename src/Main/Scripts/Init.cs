@@ -224,7 +224,7 @@ public class Init : MonoBehaviour
     {
         Vector3 scale = goClick.transform.localScale;
         goClick.transform.localScale = new Vector3(scale.x / 1.3f, scale.y / 1.3f, scale.y);
-        CClick = new TreeNode { Extra = goClick, Value = Convert.ToSingle(0.3f), Metadata = scale };
+        CClick = new TreeNode { Extra = goClick, Value = 0.3f, Metadata = scale };
     }
 
     private static void CreateLstBlock()
