@@ -409,9 +409,9 @@ public class Init : MonoBehaviour
         }
 
         String name = "block" + Convert.ToString(CHeapBlock.Children.Count);
-        TreeNode as2 = new TreeNode { text = name, Name = "1", Extra = ReportMarkers.CreateSprite(name, Res.block, pos, new Vector3(1.9f, 2f, 1f)) };
-        CHeapBlock.Child = as2;
-        return as2;
+        TreeNode CBlock = new TreeNode { text = name, Name = "1", Extra = ReportMarkers.CreateSprite(name, Res.block, pos, new Vector3(1.9f, 2f, 1f)) };
+        CHeapBlock.Child = CBlock;
+        return CBlock;
     }
 
     private static void LstBlockToHeap()
