@@ -377,7 +377,7 @@ public class Init : MonoBehaviour
                 {
                     CBall.Metadata = -(Single)CBall.Metadata;
                     c.Name = "0";
-                    (c.Extra as GameObject).transform.position = new Vector3(100, 10, zBlock);
+                    (c.Extra as GameObject).transform.position = new Vector3(heap_pos.x, heap_pos.y, zBlock);
                     CLstBlock.Children.Remove(c);
 
                     count++;
@@ -419,7 +419,7 @@ public class Init : MonoBehaviour
         foreach (TreeNode c in CLstBlock.Children)
         {
             c.Name = "0";
-            (c.Extra as GameObject).transform.position = new Vector3(100, 10, zBlock);
+            (c.Extra as GameObject).transform.position = new Vector3(heap_pos.x, heap_pos.y, zBlock);
         }
 
         CLstBlock.Children.Clear();
